@@ -1,0 +1,36 @@
+/// <summary>
+/// Values follow declaration order from 0, so reordering changes the numbers.
+/// </summary>
+public enum AdGender
+{
+	UNKNOWN,
+	MALE,
+	FEMALE
+}
+public enum AdHorizontalPosition
+{
+	CENTER_HORIZONTAL, LEFT, RIGHT
+}
+public enum AdMockupStyle
+{
+	DARK, LIGHT
+}
+/// <summary>
+/// JANUARY is 0, not 1.
+/// </summary>
+public enum AdMonth
+{
+	JANUARY, FEBRUARY, MARCH, APRIL, MAY, JUNE, JULY, AUGUST, SEPTEMBER, OCTOBER, NOVEMBER, DECEMBER
+}
+public enum AdOrientation
+{
+	HORIZONTAL, VERTICAL
+}
+public enum AdSize
+{
+	BANNER, IAB_MRECT, IAB_BANNER, IAB_LEADERBOARD, SMART_BANNER
+}
+public enum AdVerticalPosition
+{
+	CENTER_VERTICAL, TOP, BOTTOM
+}
