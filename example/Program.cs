@@ -138,8 +138,8 @@ public static class Program {
 	static void BuildLevel () {
 		new GameObject ("LevelController").AddComponent<LevelControl> ();
 		UnityEngine.Object.Instantiate (Roads[0], Vector3.zero, Quaternion.identity).name = "Road_0";
-		GameObject camera = Place (new GameObject ("Camera"), 0, -10);
-		camera.transform.position += new Vector3 (0, 0, -10);
+		GameObject camera = new GameObject ("Camera");
+		camera.transform.position = new Vector3 (0, -10, -10);
 		camera.tag = "MainCamera";
 		camera.AddComponent<AudioSource> ();
 		new GameObject ("DeathSound").AddComponent<AudioSource> ().volume = 0;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class CNJoystick : MonoBehaviour {
 	// How far, in pixels, a drag must go to give a full axis.
-	public float radius = 50;
+	const float Radius = 50;
 	bool _enabled = true;
 	bool _held;
 	Vector3 _origin;
@@ -34,7 +34,7 @@ public class CNJoystick : MonoBehaviour {
 	Vector3 Drag () {
 		if (!_enabled || !_held || !Input.GetMouseButton (0))
 			return Vector3.zero;
-		Vector3 drag = (Input.mousePosition - _origin) * (1 / radius);
+		Vector3 drag = (Input.mousePosition - _origin) * (1 / Radius);
 		if (drag.sqrMagnitude > 1)
 			drag.Normalize ();
 		return drag;

@@ -8,14 +8,13 @@ namespace UnityEngine {
 		public Vector2 velocity;
 	}
 
-	// A box of the given size and offset around its transform's position.
+	// A box of the given size around its transform's position.
 	public class Collider2D : Component {
 		public Vector2 size = new Vector2(1, 1);
-		public Vector2 offset;
 		public bool isTrigger;
 
 		public Bounds bounds {
-			get { return new Bounds { center = transform.position + new Vector3(offset.x, offset.y), size = new Vector3(size.x, size.y) }; }
+			get { return new Bounds { center = transform.position, size = new Vector3(size.x, size.y) }; }
 		}
 	}
 
