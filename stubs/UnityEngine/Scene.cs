@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the scene of GameObjects, their components and the frame step.
+// Stand-in for the Unity engine: the scene of GameObjects, their components and transforms.
 using System;
 using System.Collections.Generic;
 using System.Linq;
