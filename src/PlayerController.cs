@@ -68,9 +68,9 @@ public class PlayerController : MonoBehaviour
         }
 
         // The camera follows 10 units above the player and keeps its own x and z.
-        Vector3 _translateCam = new Vector3(_camera.transform.position.x, transform.position.y + 10, _camera.transform.position.z);
+        Vector3 translateCam = new Vector3(_camera.transform.position.x, transform.position.y + 10, _camera.transform.position.z);
 
-        _camera.transform.position = Vector3.Slerp(_camera.transform.position, _translateCam, Time.deltaTime * multiply);
+        _camera.transform.position = Vector3.Slerp(_camera.transform.position, translateCam, Time.deltaTime * multiply);
 
         if (Started && _myControl)
         {
@@ -83,8 +83,8 @@ public class PlayerController : MonoBehaviour
         if (!_myControl && _death  == false)
         { 
          rigidbody2D.velocity = new Vector3(0, Speed);
-         Quaternion targetRoat = Quaternion.Euler(0, 0, 0);
-         transform.rotation = Quaternion.Slerp(transform.rotation, targetRoat, Time.deltaTime * 1000);
+         Quaternion targetRotation = Quaternion.Euler(0, 0, 0);
+         transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * 1000);
         }
 
         if (_needTranslateCamera)
@@ -167,26 +167,26 @@ public class PlayerController : MonoBehaviour
 		if(moveHorizontal >0 
 		   && moveHorizontal > 0.2f )
 		{
-			Quaternion targetRoat  = Quaternion.Euler(0, 0, 270);
+			Quaternion targetRotation  = Quaternion.Euler(0, 0, 270);
 			// At 60 fps t is about 16.7 and Slerp clamps it to 1, so the turn is immediate.
-			transform.rotation = Quaternion.Slerp(transform.rotation, targetRoat, Time.deltaTime  * 1000);
+			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime  * 1000);
 		}
 		else if(moveHorizontal < 0 
 		        && moveHorizontal < -0.2f )
         {
 
-			Quaternion targetRoat  = Quaternion.Euler(0, 0, 90);
-			transform.rotation = Quaternion.Slerp(transform.rotation, targetRoat, Time.deltaTime  * 1000);
+			Quaternion targetRotation  = Quaternion.Euler(0, 0, 90);
+			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime  * 1000);
 		}
 		else if(moveVertical > 0)
 		{
-			Quaternion targetRoat  = Quaternion.Euler(0, 0, 0);
-			transform.rotation = Quaternion.Slerp(transform.rotation, targetRoat, Time.deltaTime * 1000);
+			Quaternion targetRotation  = Quaternion.Euler(0, 0, 0);
+			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * 1000);
 		}
 		else if(moveVertical < 0)
 		{
-			Quaternion targetRoat  = Quaternion.Euler(0, 0, 180);
-			transform.rotation = Quaternion.Slerp(transform.rotation, targetRoat, Time.deltaTime  * 1000);
+			Quaternion targetRotation  = Quaternion.Euler(0, 0, 180);
+			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime  * 1000);
 		}
 		
 		
