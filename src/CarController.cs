@@ -28,10 +28,10 @@ public class CarController : MonoBehaviour {
 		// speed per frame until it halts at 0.
 		if (culprit) {
 			if (removeGen == false) {
-				GameObject[] Destr = GameObject.FindGameObjectsWithTag ("Generator");
-				foreach (GameObject des in Destr) {
-					if (des.GetComponent<CarCreator>().tCCIndex == CreatorIndex) {
-						des.GetComponent<CarCreator>().needGen = false;
+				GameObject[] generators = GameObject.FindGameObjectsWithTag ("Generator");
+				foreach (GameObject generator in generators) {
+					if (generator.GetComponent<CarCreator>().tCCIndex == CreatorIndex) {
+						generator.GetComponent<CarCreator>().needGen = false;
 					}
 				}
 		
