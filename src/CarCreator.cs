@@ -4,7 +4,7 @@ public class CarCreator : MonoBehaviour {
 	public GameObject[] carzz;
 	public int dir = -1;
 	private float maxTime;
-	private float tTime;
+	private float timeLeft;
 	public bool needGen = true;
 	public int tCCIndex;
 	private float maxGenTime;
@@ -14,7 +14,7 @@ public class CarCreator : MonoBehaviour {
 		// Range 0..0 always gives 0, so the first car spawns on the first Update.
 		maxTime = Random.Range (0f, 0f);
 
-		tTime = System.Convert.ToInt32 (maxTime);
+		timeLeft = System.Convert.ToInt32 (maxTime);
 		// The pre-increment makes the first generator index 1. Cars store this as CreatorIndex so
 		// a hit car can find its generator.
 		tCCIndex = ++GameObject.Find ("LevelController").GetComponent<LevelControl> ().CarCreatorIndex;
@@ -38,24 +38,23 @@ public class CarCreator : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (needGen) {
-				tTime -= Time.deltaTime;
+				timeLeft -= Time.deltaTime;
 				// Clamping to exactly 0 is what lets the equality check below fire.
-				if (tTime <= 0) {
-						tTime = 0;
+				if (timeLeft <= 0) {
+						timeLeft = 0;
 				}
 
-				if (tTime == 0) {
-						int rnd = (int)carzz.Length;
-						int t = Random.Range (0, rnd);
+				if (timeLeft == 0) {
+						int carIndex = Random.Range (0, carzz.Length);
 
-						carNew = Instantiate (carzz [t], new Vector3 (transform.position.x, transform.position.y), transform.rotation) as GameObject;
+						carNew = Instantiate (carzz [carIndex], new Vector3 (transform.position.x, transform.position.y), transform.rotation) as GameObject;
 						carNew.GetComponent<CarController> ().direction = dir;
 						carNew.transform.parent = transform;
 						carNew.GetComponent<CarController> ().CreatorIndex = tCCIndex;
 						carNew.GetComponent<CarController> ().MaxSpeed = GameObject.Find ("LevelController").GetComponent<LevelControl> ().speed;
 						// The next gap is between half and all of maxGenTime, e.g. 0.85 to 1.7 s.
 						maxTime = Random.Range (maxGenTime * 0.5f, maxGenTime);
-						tTime = maxTime;
+						timeLeft = maxTime;
 				}
 		}
 	}
