@@ -7,7 +7,7 @@ using Xunit;
 // The engine's state is static, so the tests take turns.
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// Each job of shared/JOBS.md through the start's scenes and commands, then the rules they rest on.
+// Each job of the game through the start's scenes and commands, then the rules they rest on.
 public class JobTests {
 	public JobTests () {
 		PlayerPrefs.DeleteAll ();
